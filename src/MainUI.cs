@@ -30,7 +30,7 @@ public class MainUI : UIBase
     {
         base.InitView();
         lblLevel = transform.Find("lblLevel").GetComponent<Text>();
-        btnStart = transform.Find("btnStart").GetComponent<Button>();
+        btnStart = transform.Find("btnStart").GetComponent<Button>().SetBtnFun(OnBtnStartClick);
         mask = transform.Find("picMask").gameObject;
         picFinger = transform.Find("picFinger").gameObject;
         lblGold = transform.Find("GroupGold/lblGold").GetComponent<Text>();

@@ -139,7 +139,7 @@ public class PlayerController : MonoBehaviour
                 Transform t = other.transform;
                 // The item joins the flying list only after its lift tween ends, so it first pops
                 // up and then drifts to the bag.
-                other.transform.DOLocalMove(new Vector3(other.transform.localPosition.x, ObsPos + other.transform.localPosition.y, other.transform.localPosition.z), ObsRotationTime).OnComplete(() => {
+                other.transform.DOLocalMove(new Vector3(other.transform.localPosition.x, ObsPos + other.transform.localPosition.y, other.transform.localPosition.z), ObsPosTime).OnComplete(() => {
                     OnMoveComplete(t);
                 });
                 MapController.Instance.CurLevelItem.OnTrigger(other.transform);
@@ -268,7 +268,7 @@ public class PlayerController : MonoBehaviour
             // orientation this level layout expects.
             moveDic = new Vector3(moveDic.y, 0, -moveDic.x);
             MoveDicSpeed = moveDic.normalized * MoveSpeed * Time.deltaTime;
-            transform.Translate(MoveDicSpeed);
+            transform.Translate(MoveDicSpeed, Space.World);
             Quaternion q = Quaternion.LookRotation(moveDic.normalized);
             transform.DORotate(q.eulerAngles, 0.1f);
         }

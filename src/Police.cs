@@ -134,6 +134,7 @@ public class Police : MonoBehaviour
                 // along the smoothed path.
                 IsAgent = true;
                 SectorDetect.SetColor(true);
+                PlayerController.instance.IsFind = true;
                 isFindPlayer = true;
                 isFindWait = true;
                 findWaitTime = 0;

@@ -36,6 +36,20 @@ public partial class ResourcesManager : SingleBase<ResourcesManager>
     }
 
     /// <summary>
+    /// Same name-keyed cache as Load, so each name is loaded once whatever type is asked for.
+    /// </summary>
+    public static T Load<T>(string name, string path) where T : Object
+    {
+        if (dicResources.ContainsKey(name))
+        {
+            return dicResources[name] as T;
+        }
+        T item = Resources.Load<T>(path + name);
+        dicResources[name] = item;
+        return item;
+    }
+
+    /// <summary>
     /// 加载物体
     /// </summary>
     public static T Instantiate<T>(string name, string path) where T : Object

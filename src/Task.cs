@@ -23,10 +23,10 @@ public class Task
 
     public Task(IEnumerator c, bool autoStart = true)
     {
-        task = TaskManager.CreateTask(c, true);
+        task = TaskManager.CreateTask(c, false);
         task.Finished += TaskFinished;
 
-        // autoStart is applied here through Start rather than passed to CreateTask.
+        // autoStart is applied here through Start, after Finished is hooked up.
         if (autoStart)
             Start();
     }

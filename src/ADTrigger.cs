@@ -1,0 +1,9 @@
+/// <summary>
+/// Ad positions; SDKManager sends the member names to the native side.
+/// </summary>
+public enum ADTrigger
+{
+    InsertVideo,
+    GameEnd,
+    Jump,
+}

@@ -1,0 +1,9 @@
+namespace Tween
+{
+    /// <summary>
+    /// Marks the tween components.
+    /// </summary>
+    public interface ITween
+    {
+    }
+}
