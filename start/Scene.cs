@@ -216,17 +216,14 @@ public static class Scene
         return go;
     }
 
+    /// <summary>
+    /// What the Resources folder holds: registered before it is activated, so it never wakes.
+    /// </summary>
     static GameObject Prefab(string name, params System.Type[] components)
     {
-        GameObject go = new GameObject(name, components.Length > 0 && components[0] == typeof(RectTransform) ? new[] { typeof(RectTransform) } : new System.Type[0]);
+        GameObject go = Node(name, null, components);
         Resources.Add(name, go);
-        foreach (System.Type type in components)
-        {
-            if (type != typeof(RectTransform))
-            {
-                go.AddComponent(type);
-            }
-        }
+        go.SetActive(true);
         return go;
     }
 

@@ -150,7 +150,7 @@ namespace UnityEngine
                 }
                 if (!miss && near >= 0 && near <= far && near <= maxDistance && near < hitInfo.distance)
                 {
-                    hitInfo = new RaycastHit { distance = near, point = origin + d * near, collider = c };
+                    hitInfo = new RaycastHit { distance = near, collider = c };
                 }
             }
             return hitInfo.collider != null;

@@ -206,7 +206,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Runs a coroutine to its next yield; a yielded IEnumerator runs first, to its end.
+        /// Runs a coroutine to its next yield; a yielded IEnumerator runs first, to its end. Any other
+        /// value waits a frame, WaitForSeconds its game time.
         /// </summary>
         internal static void Step(Coroutine c)
         {
@@ -373,7 +374,6 @@ namespace UnityEngine
     public struct Touch
     {
         public TouchPhase phase;
-        public Vector2 position;
     }
 
     /// <summary>
@@ -404,7 +404,6 @@ namespace UnityEngine
         {
             touchCount = down || wasDown ? 1 : 0;
             touch.phase = down ? (wasDown ? TouchPhase.Moved : TouchPhase.Began) : TouchPhase.Ended;
-            touch.position = fingerPosition;
             mousePosition = fingerPosition;
             wasDown = down;
         }

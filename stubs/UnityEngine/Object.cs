@@ -93,11 +93,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-        }
-
         public bool CompareTag(string tag)
         {
             return gameObject.CompareTag(tag);
@@ -166,11 +161,6 @@ namespace UnityEngine
             Engine.coroutines.Add(coroutine);
             Engine.Step(coroutine);
             return coroutine;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine.done = true;
         }
     }
 
