@@ -61,7 +61,8 @@ namespace UnityEngine
 
         /// <summary>
         /// OnTriggerEnter and OnTriggerExit on both objects when two colliders, one of them a
-        /// trigger, begin or stop overlapping.
+        /// trigger, begin or stop overlapping. A collider that is disabled or leaves the scene ends
+        /// its contacts without OnTriggerExit.
         /// </summary>
         internal static void Step()
         {

@@ -161,6 +161,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// At once, where Unity waits for the end of the frame: OnDisable and OnDestroy through the
+        /// hierarchy, then the objects compare equal to null.
+        /// </summary>
         internal static void Destroy(GameObject go)
         {
             if (go.destroyed)
