@@ -68,14 +68,18 @@ namespace UnityEngine
         {
             List<BoxCollider> colliders = Colliders();
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
+            Vector3[] min = new Vector3[colliders.Count];
+            Vector3[] max = new Vector3[colliders.Count];
             for (int i = 0; i < colliders.Count; i++)
             {
-                colliders[i].Bounds(out Vector3 amin, out Vector3 amax);
+                colliders[i].Bounds(out min[i], out max[i]);
+            }
+            for (int i = 0; i < colliders.Count; i++)
+            {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    colliders[j].Bounds(out Vector3 bmin, out Vector3 bmax);
                     if ((colliders[i].isTrigger || colliders[j].isTrigger) && colliders[i].gameObject != colliders[j].gameObject
-                        && amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y && amin.z <= bmax.z && bmin.z <= amax.z)
+                        && min[i].x <= max[j].x && min[j].x <= max[i].x && min[i].y <= max[j].y && min[j].y <= max[i].y && min[i].z <= max[j].z && min[j].z <= max[i].z)
                     {
                         now.Add((colliders[i], colliders[j]));
                     }
