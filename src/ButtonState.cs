@@ -45,11 +45,11 @@ public class ButtonPress : MonoBehaviour
                 {
                     if (buttonState.isOps)
                     {
-                        Btn.transform.localPosition -= Vector3.up * buttonState.offPos;
+                        Btn.transform.GetChild(i).localPosition -= Vector3.up * buttonState.offPos;
                     }
                     else
                     {
-                        Btn.transform.localScale += Vector3.one * buttonState.offPos;
+                        Btn.transform.GetChild(i).localScale += Vector3.one * buttonState.offPos;
                     }
                 }
             }
@@ -76,11 +76,11 @@ public class ButtonPress : MonoBehaviour
                 {
                     if (buttonState.isOps)
                     {
-                        Btn.transform.localPosition += Vector3.up * buttonState.offPos;
+                        Btn.transform.GetChild(i).localPosition += Vector3.up * buttonState.offPos;
                     }
                     else
                     {
-                        Btn.transform.localScale -= Vector3.one * buttonState.offPos;
+                        Btn.transform.GetChild(i).localScale -= Vector3.one * buttonState.offPos;
                     }
                 }
             }
@@ -93,7 +93,8 @@ public class ButtonPress : MonoBehaviour
 public class ButtonState
 {
     /// <summary>
-    /// True moves the button down by offPos when pressed; false scales it up by offPos instead.
+    /// True moves each child of the button down by offPos when pressed; false scales each child up
+    /// by offPos instead.
     /// </summary>
     public bool isOps;
     public Sprite Normal;  //正常状态下的图片

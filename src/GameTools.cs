@@ -55,8 +55,7 @@ public static class GameTools
         }
         listCornerPoint.Add(listPoint[listPoint.Count - 1]);
 
-        // Points closer than 0.1 to the previous sampled point are dropped; the comparison is
-        // always against the previous sample, even when it was dropped.
+        // Points closer than 0.1 to the last kept point are dropped.
         List<Vector3> listLerpPoint = GetLerpPosition(listCornerPoint, SmoothNum);
         listCornerPoint.Clear();
         Vector3 beginPoint = listLerpPoint[0];
@@ -66,8 +65,8 @@ public static class GameTools
             if ((beginPoint - listLerpPoint[i]).magnitude > 0.1f)
             {
                 listCornerPoint.Add(listLerpPoint[i]);
+                beginPoint = listLerpPoint[i];
             }
-            beginPoint = listLerpPoint[i];
         }
         for (int i = 0; i < listCornerPoint.Count; i++)
         {

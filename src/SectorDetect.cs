@@ -119,7 +119,11 @@ public class SectorDetect : MonoBehaviour
             i2++;
         }
 
-        mesh = new Mesh();
+        // One mesh is made per Init and refilled every frame.
+        if (mesh == null)
+        {
+            mesh = new Mesh();
+        }
 
         mesh.vertices = vertexs;
         mesh.triangles = triangles;

@@ -131,6 +131,7 @@ public class JobTests
         Assert.InRange(cone.vertices[31].magnitude, 1.4f, 1.6f);
         Assert.InRange(cone.vertices[1].magnitude, 4.9f, 5.1f);
         Game.Do("wait 1.5");
+        Assert.Same(cone, GameObject.Find("QueueItemRoot").GetComponentInChildren<SectorDetect>().GetComponent<MeshFilter>().sharedMesh);
         Assert.Contains("patrols", Game.Screen);
         Assert.True(Game.Guard.transform.position.z > 7.5f);
     }
@@ -290,14 +291,16 @@ public class JobTests
     {
         Game.Launch();
         Transform button = Game.Ui("MainUI/btnStart");
+        Transform label = button.Find("Text");
         EventTrigger trigger = button.GetComponent<EventTrigger>();
         trigger.OnPointerDown(new PointerEventData());
-        Assert.Equal(new Vector3(0, -2, 0), button.localPosition);
-        trigger.OnPointerUp(new PointerEventData());
+        Assert.Equal(new Vector3(0, -2, 0), label.localPosition);
         Assert.Equal(Vector3.zero, button.localPosition);
+        trigger.OnPointerUp(new PointerEventData());
+        Assert.Equal(Vector3.zero, label.localPosition);
 
         button.GetComponent<Button>().interactable = false;
         trigger.OnPointerDown(new PointerEventData());
-        Assert.Equal(Vector3.zero, button.localPosition);
+        Assert.Equal(Vector3.zero, label.localPosition);
     }
 }
