@@ -193,8 +193,8 @@ public class PlayerController : MonoBehaviour
             TouchEvent();
             if(!isCanCar)
             {
-              float f =  Vector3.Distance(transform.position, GameManager.instance.PlayerCar.position);
-                if(f >= CarDistance)
+              float distance =  Vector3.Distance(transform.position, GameManager.instance.PlayerCar.position);
+                if(distance >= CarDistance)
                 {
                     isCanCar = true;
                 }

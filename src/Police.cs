@@ -123,11 +123,11 @@ public class Police : MonoBehaviour
                 }
                 return;
             }
-            bool flag = CheckPlayerIsRange(Angle,Range);
+            bool isInSight = CheckPlayerIsRange(Angle,Range);
             dis = Vector3.Distance(transform.position, PlayerController.instance.transform.position);            
             // Detection is latched: once found, the guard chases until the catch and never returns
             // to patrol.
-            if (flag && !isFindPlayer)
+            if (isInSight && !isFindPlayer)
             {                //设置可交互状态
                 Sprite.SetActive(true);
                 // The NavMesh agent is enabled only when chasing; patrol movement is done by hand

@@ -48,13 +48,13 @@ public class ResultUI : UIBase
         btnVideo.gameObject.SetActive(true);
         // A win needs both reaching the car and at least half progress; reaching the car with less
         // counts as a fail.
-        bool flag = MapController.Instance.CurLevelItem.IsComplete && MapController.Instance.CurLevelItem.Progress >= 0.5f;
-        complete.SetActive(flag);
-        fail.SetActive(!flag);
+        bool isWin = MapController.Instance.CurLevelItem.IsComplete && MapController.Instance.CurLevelItem.Progress >= 0.5f;
+        complete.SetActive(isWin);
+        fail.SetActive(!isWin);
 
         lblLevel.text = "第" + MapController.Instance.CurLevelId.ToString() + "关";
         lblGold.text = GameTools.GoldToString(MapController.Instance.CurLevelItem.Gold);
-        if (flag)
+        if (isWin)
         {
             //设置评价
             if (MapController.Instance.CurLevelItem.Progress >= 0.9f)
@@ -66,10 +66,10 @@ public class ResultUI : UIBase
                 lblText1.text = "漂亮";
             }
             //倍率
-            m = Random.Range(2,8);
-            lblRewardGold.text = m + "倍领取"; 
-            // Base gold is granted on opening the win screen; the video adds only the extra (m-1)
-            // share.
+            multiple = Random.Range(2,8);
+            lblRewardGold.text = multiple + "倍领取"; 
+            // Base gold is granted on opening the win screen; the video adds only the extra
+            // (multiple - 1) share.
             GameManager.instance.Gold += MapController.Instance.CurLevelItem.Gold;
         }
         else
@@ -113,7 +113,7 @@ public class ResultUI : UIBase
     {
         GameManager.instance.ChangeGameState(GameState.Ready);
     }
-    int m;    
+    int multiple;    
     private void OnBtnVideoClick()
     {
         SDKManager.ShowVideo(ADTrigger.GameEnd,DOReward);
@@ -122,7 +122,7 @@ public class ResultUI : UIBase
     {
         // The button hides after one reward so the multiplier cannot be claimed twice.
         btnVideo.gameObject.SetActive(false);
-        double gold = MapController.Instance.CurLevelItem.Gold * (m - 1);
+        double gold = MapController.Instance.CurLevelItem.Gold * (multiple - 1);
         GameManager.instance.Gold += gold;
     }
 
