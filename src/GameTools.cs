@@ -88,7 +88,6 @@ public static class GameTools
     {
         List<Vector3> listPosition = new List<Vector3>();
         List<Vector3> listTemp = new List<Vector3>();
-        float temp = SmoothNum;
         listTemp.Add(listPoint[0]);
         for (int i = 1; i < listPoint.Count - 1; i++)
         {
@@ -108,7 +107,7 @@ public static class GameTools
                 for (int j = 0; j <= SmoothNum; j++)
                 {
                     //求插值的目标点
-                    Vector3[] pointArray = GetLerpPoint(listPosition.ToArray(), j, temp);
+                    Vector3[] pointArray = GetLerpPoint(listPosition.ToArray(), j, SmoothNum);
                     listTemp.Add(pointArray[0]);
                 }
             }

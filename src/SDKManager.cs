@@ -9,7 +9,7 @@ public static class SDKManager
     public static void Init()
     {
         // Creates the callback object early, before any native message can arrive.
-        LorbetraSdkUtil sdk = LorbetraSdkUtil.GetInstance();
+        LorbetraSdkUtil.GetInstance();
     }
 
     /// <summary>

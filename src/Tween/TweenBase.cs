@@ -140,19 +140,19 @@ namespace Tween
             {
                 case PlayStyle.Loop:
                     loop = -1;
-                    loopType = global::DG.Tweening.LoopType.Restart;
+                    loopType = LoopType.Restart;
                     break;
                 case PlayStyle.Once:
                     loop = 0;
-                    loopType = global::DG.Tweening.LoopType.Restart;
+                    loopType = LoopType.Restart;
                     break;
                 case PlayStyle.PingPong:
                     loop = -1;
-                    loopType = global::DG.Tweening.LoopType.Yoyo;
+                    loopType = LoopType.Yoyo;
                     break;
                 default:
                     loop = 0;
-                    loopType = global::DG.Tweening.LoopType.Restart;
+                    loopType = LoopType.Restart;
                     break;
             }
         }
